@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-delegate void ColorSelected(Color color);
-
 /// <summary>
 /// A 7 by 21 grid of colour cells: the first cells hold the named system colours in a fixed mixed
 /// order, then Transparent, then free cells for custom colours.

@@ -6,8 +6,6 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 using System.Globalization;
 
-delegate void FontSelected(Font font);
-
 /// <summary>
 /// Panel with font, size and style lists, a sample label and Apply and Reset buttons; the child
 /// controls are built only when the handle is created.
