@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("RunOrder", "AppSettings.Tests")]
+
+/// <summary>
+/// Runs test code on one UI thread, where the program's main window lives for the whole run, made
+/// as Program.Main makes it.
+/// </summary>
+static class Ui
+{
+	static BlockingCollection<Action> work = new BlockingCollection<Action>();
+	static MainForm mainForm;
+
+	static Ui()
+	{
+		Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+		thread.SetApartmentState(ApartmentState.STA);
+		thread.IsBackground = true;
+		thread.Start();
+	}
+
+	public static void Run(Action action)
+	{
+		Exception error = null;
+		using (ManualResetEventSlim done = new ManualResetEventSlim())
+		{
+			work.Add(() =>
+			{
+				try { action(); Application.DoEvents(); }
+				catch (Exception e) { error = e; }
+				done.Set();
+			});
+			done.Wait();
+		}
+		if (error != null)
+			ExceptionDispatchInfo.Capture(error).Throw();
+	}
+
+	public static T Run<T>(Func<T> func)
+	{
+		T result = default(T);
+		Run(() => { result = func(); });
+		return result;
+	}
+
+	/// <summary>
+	/// The main window, started once as Program.Main starts it.
+	/// </summary>
+	public static MainForm Main
+	{
+		get
+		{
+			if (mainForm == null)
+			{
+				Program.FilePath = StartPath;
+				Assert.True(MainForm.InitProgram());
+				Program.MainForm = mainForm = new MainForm();
+				mainForm.Show();
+				Application.DoEvents();
+			}
+			return mainForm;
+		}
+	}
+
+	/// <summary>
+	/// The file given on the command line of the start.
+	/// </summary>
+	public static readonly string StartPath = WriteConfig(
+		"\t\t<add key=\"ShowToolbar\" value=\"True\" /><!-- show the toolbar -->\n" +
+		"\t\t<add key=\"BackColor\" value=\"LightYellow\" /><!-- Color of the window -->\n");
+
+	public static ListViewPlus List { get { return (ListViewPlus)Field(Main, "listView"); } }
+
+	public static object Field(object target, string name)
+	{
+		Type type = target as Type ?? target.GetType();
+		for (; type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			if (field != null)
+				return field.GetValue(target is Type ? null : target);
+		}
+		throw new MissingFieldException(name);
+	}
+
+	public static object Call(object target, string name, params object[] args)
+	{
+		Type type = target as Type ?? target.GetType();
+		for (; type != null; type = type.BaseType)
+			foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (method.Name == name && method.GetParameters().Length == args.Length)
+					return method.Invoke(target is Type ? null : target, args);
+		throw new MissingMethodException(name);
+	}
+
+	/// <summary>
+	/// A key pressed in the main window, through its ProcessDialogKey.
+	/// </summary>
+	public static bool Key(Keys keys) { return (bool)Call(Main, "ProcessDialogKey", keys); }
+
+	/// <summary>
+	/// A key pressed in the list, through its IsInputKey.
+	/// </summary>
+	public static bool ListKey(Keys keys) { return (bool)Call(List, "IsInputKey", keys); }
+
+	/// <summary>
+	/// A config file of these appSettings lines, written to a new temporary folder.
+	/// </summary>
+	public static string WriteConfig(string settings, string name = "Test.exe.config")
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "AppSettings.Tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		string path = Path.Combine(folder, name);
+		File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n\t<appSettings>\n" + settings + "\t</appSettings>\n</configuration>\n");
+		return path;
+	}
+
+	/// <summary>
+	/// Opens the file as Ctrl+Shift+O opens the last file.
+	/// </summary>
+	public static void Open(string path)
+	{
+		MainForm.config.FileName = path;
+		Main.OpenLastFile();
+	}
+
+	public static string Status(string panel) { return ((StatusBar)Field(Main, "statusBar")).Panels[panel].Text; }
+}
+
+/// <summary>
+/// Start first and exit last, as in one run of the program; the other classes between them by name.
+/// </summary>
+public class RunOrder : ITestCollectionOrderer
+{
+	public System.Collections.Generic.IEnumerable<ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<ITestCollection> collections)
+	{
+		return System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(collections, c => c.DisplayName.EndsWith(" StartTests") ? 0 : c.DisplayName.EndsWith(" ExitTests") ? 2 : 1), c => c.DisplayName);
+	}
+}
