@@ -55,6 +55,11 @@ internal static class Editors {
 		Editors.control = control;
 		
 		control.Visible = true;
+		// A child parented while hidden stays under the list's own inner control under Mono;
+		// parenting it again now that it shows puts it on top.
+		Control parent = control.Parent;
+		control.Parent = null;
+		control.Parent = parent;
 		GetFocusControl(control).Focus();
 	}
 	
