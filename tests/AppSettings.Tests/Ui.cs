@@ -61,6 +61,9 @@ static class Ui
 		{
 			if (mainForm == null)
 			{
+				// A first start: preferences of an earlier run are not read.
+				File.Delete(Paths.PreferencesPath);
+				Paths.FirstTime = true;
 				Program.FilePath = StartPath;
 				Assert.True(MainForm.InitProgram());
 				Program.MainForm = mainForm = new MainForm();
@@ -129,9 +132,86 @@ static class Ui
 	/// </summary>
 	public static void Open(string path)
 	{
+		MainForm main = Main;
 		MainForm.config.FileName = path;
-		Main.OpenLastFile();
+		main.OpenLastFile();
 	}
+
+	/// <summary>
+	/// Runs the action and answers the modal windows that it opens (message boxes, file dialogs),
+	/// one answer each, in turn.
+	/// </summary>
+	public static void Answer(Action action, params Action<Form>[] answers)
+	{
+		int next = 0;
+		Form answered = null;
+		using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+		{
+			timer.Interval = 100;
+			timer.Tick += (sender, ea) =>
+			{
+				foreach (Form form in Application.OpenForms)
+					if (form.Modal && form != answered && next < answers.Length)
+					{
+						answered = form;
+						answers[next++](form);
+						return;
+					}
+			};
+			timer.Start();
+			action();
+		}
+		Assert.Equal(answers.Length, next);
+	}
+
+	/// <summary>
+	/// Closes a message box with this button.
+	/// </summary>
+	public static Action<Form> Reply(DialogResult result) { return form => form.DialogResult = result; }
+
+	/// <summary>
+	/// Fills the name of a file dialog and presses its Open or Save button.
+	/// </summary>
+	public static Action<Form> FileName(string path)
+	{
+		return form =>
+		{
+			Find<ComboBox>(form, box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+			Find<Button>(form, button => button.Text.Contains("Save") || button.Text.Contains("Open")).PerformClick();
+		};
+	}
+
+	public static T Find<T>(Control parent, Func<T, bool> test) where T : Control
+	{
+		foreach (Control control in parent.Controls)
+		{
+			T found = control as T;
+			if (found != null && test(found))
+				return found;
+			found = Find(control, test);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The in-place editor that is open, or was open last.
+	/// </summary>
+	public static Control Editor { get { return (Control)Field(typeof(ListViewPlus), "inPlace"); } }
+
+	/// <summary>
+	/// Selects the row, opens its editor with F2, types the text and accepts it with Enter.
+	/// </summary>
+	public static void Edit(int index, string text)
+	{
+		List.SelectedIndex = index;
+		ListKey(Keys.F2);
+		Editor.Text = text;
+		Editors.AcceptEditing();
+	}
+
+	public static string Value(int index) { return List.Items[index].SubItems[1].Text; }
 
 	public static string Status(string panel) { return ((StatusBar)Field(Main, "statusBar")).Panels[panel].Text; }
 }
