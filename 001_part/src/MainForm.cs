@@ -285,12 +285,13 @@ internal class MainForm: SettingsForm
 		Application.Idle += new EventHandler(Application_Idle);
 	}
 	/// <summary>
-	/// Closing is cancelled when the user picks Cancel in the unsaved-changes prompt.
+	/// Closing is cancelled when the user picks Cancel in the unsaved-changes prompt; after Exit
+	/// the prompt was already answered.
 	/// </summary>
 	protected override void OnClosing(CancelEventArgs ea)
 	{
 		base.OnClosing(ea);
-		ea.Cancel = !CanGiveUp;
+		ea.Cancel = !wasExit && !CanGiveUp;
 	}
 
 	/// <summary>
