@@ -61,6 +61,9 @@ static class Ui
 		{
 			if (mainForm == null)
 			{
+				// The program's folder is where AppSettings.exe lies, not the test host's.
+				Paths.FullProgramPath = typeof(MainForm).Assembly.Location;
+				Paths.ApplicationPath = Path.GetDirectoryName(Paths.FullProgramPath);
 				// A first start: preferences of an earlier run are not read.
 				File.Delete(Paths.PreferencesPath);
 				Paths.FirstTime = true;
