@@ -5,7 +5,7 @@ using Xunit;
 public class WindowTests
 {
 	[Fact]
-	public void AltAndCtrlKeysMoveTheWindow()
+	public void AltAndCtrlKeysMoveTheWindowAndItsBoundsAreKept()
 	{
 		Ui.Run(() =>
 		{
@@ -25,6 +25,10 @@ public class WindowTests
 			Assert.Equal(new Point(area.Left, area.Top), main.Location);
 			Ui.Key(Keys.Control | Keys.NumPad5);
 			Assert.Equal(new Point(area.Left + (area.Width - main.Width) / 2, area.Top + (area.Height - main.Height) / 2), main.Location);
+
+			// The bounds are kept in the registry for the next start.
+			Ui.Call(main, "SaveBounds", false);
+			Assert.Equal(new RectangleConverter().ConvertToInvariantString(main.Bounds), RegistryService.GetString("MainForm" + Program.WholeSuffix));
 		});
 	}
 }
