@@ -45,13 +45,6 @@ static class Ui
 			ExceptionDispatchInfo.Capture(error).Throw();
 	}
 
-	public static T Run<T>(Func<T> func)
-	{
-		T result = default(T);
-		Run(() => { result = func(); });
-		return result;
-	}
-
 	/// <summary>
 	/// The main window, started once as Program.Main starts it.
 	/// </summary>
