@@ -135,7 +135,7 @@ static class Ui
 
 	/// <summary>
 	/// Runs the action and answers the modal windows that it opens (message boxes, file dialogs),
-	/// one answer each, in turn.
+	/// one answer each, in turn; one more than expected is cancelled and counted.
 	/// </summary>
 	public static void Answer(Action action, params Action<Form>[] answers)
 	{
@@ -147,10 +147,11 @@ static class Ui
 			timer.Tick += (sender, ea) =>
 			{
 				foreach (Form form in Application.OpenForms)
-					if (form.Modal && form != answered && next < answers.Length)
+					if (form.Modal && form != answered)
 					{
 						answered = form;
-						answers[next++](form);
+						if (next < answers.Length) answers[next](form); else form.DialogResult = DialogResult.Cancel;
+						next++;
 						return;
 					}
 			};
