@@ -38,8 +38,6 @@ internal static class Reloader
 			document.Load(path);
 
 			XmlElement appSettings = document.DocumentElement["appSettings"];
-			if (appSettings == null)
-				appSettings = (XmlElement)document.DocumentElement.AppendChild(document.CreateElement("appSettings"));
 
 			XmlElement element = (XmlElement)appSettings.SelectSingleNode("add[@key='LargeFonts']");
 			if (element == null)
