@@ -172,8 +172,8 @@ class ListViewPlus: XmlListView {
 	}
 
 	/// <summary>
-	/// The shared find box is parented and sized once, on the first added item. Its height fits the
-	/// space above the first row.
+	/// The shared find box is parented once, on the first added item. ReadConfig fits its height to
+	/// the space above the first row, once the items are laid out.
 	/// </summary>
 	public override ListViewItem AddItem(string text) {
 		InPlaceEditBox findbox = findBox;
@@ -181,7 +181,6 @@ class ListViewPlus: XmlListView {
 		if (findbox.Parent == null) {
 			findbox.Parent = Parent;
 			findbox.Top = Top + 2;
-			findbox.Height = item.Bounds.Top - (Program.PrevWindows? 1:3);
 		}
 		return item;
 	}
@@ -806,6 +805,7 @@ class ListViewPlus: XmlListView {
 	public bool ReadConfig(string path) {
 		CancelEditing();
 		if (!base.ReadConfig(path)) return false;
+		if (ItemsCount > 0) findBox.Height = Items[0].Bounds.Top - (Program.PrevWindows? 1:3);
 		if (FontsPanel.Visible) FontsPanel.Visible = false;
 		if (ColorPanel.Visible) ColorPanel.Visible = false;
 		current = null;

@@ -15,6 +15,8 @@ public class FindTests
 			Assert.True(Ui.Key(Keys.Shift | Keys.Control | Keys.D2));
 			InPlaceEditBox findBox = (InPlaceEditBox)Ui.Field(typeof(ListViewPlus), "findBox");
 			Assert.True(findBox.Visible);
+			// The box fills the header above the first row, high enough for its text.
+			Assert.InRange(findBox.Height, findBox.Font.Height, Ui.List.Items[0].Bounds.Top);
 
 			// Typing finds from the selection on, the selection itself included; F3 finds the next.
 			findBox.Text = "alpha";
