@@ -295,10 +295,27 @@ internal class MainForm: SettingsForm
 	}
 
 	/// <summary>
+	/// An exception while a key is processed goes to the program's ThreadException handler, as the
+	/// message loop of Windows hands it on, and the key counts as handled.
+	/// </summary>
+	protected override bool ProcessDialogKey(Keys keyData)
+	{
+		try
+		{
+			return ProcessShortcut(keyData);
+		}
+		catch(Exception e)
+		{
+			Application.OnThreadException(e);
+			return true;
+		}
+	}
+
+	/// <summary>
 	/// Shortcut dispatch. Exact-modifier groups (ctrl, alt, none) are checked after the Shift
 	/// groups, so Shift+Ctrl combinations never reach the plain Ctrl cases.
 	/// </summary>
-	protected override bool ProcessDialogKey(Keys keyData)
+	private bool ProcessShortcut(Keys keyData)
 	{
 		ListViewPlus listView = this.listView;
 		Keys key = keyData & Keys.KeyCode;

@@ -18,6 +18,13 @@ public class FontLinkTests
 			Assert.True(Ui.Key(Keys.Alt | Keys.V));
 			Assert.Equal(12, symbol.Font.SizeInPoints);
 
+			// With no current row the keys change nothing, and the program's handler takes the error.
+			Assert.Equal(-1, Ui.List.SelectedIndex);
+			foreach (Keys key in new[] { Keys.F, Keys.L, Keys.C })
+				Assert.True(Ui.Key(Keys.Shift | Keys.Control | key));
+			Assert.Equal(-1, Ui.List.SelectedIndex);
+			Assert.Equal(12, symbol.Font.SizeInPoints);
+
 			Ui.List.SelectedIndex = 1;
 			Assert.True(Ui.Key(Keys.Shift | Keys.Control | Keys.F));
 			Assert.Equal(0, Ui.List.SelectedIndex);

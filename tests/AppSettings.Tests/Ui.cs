@@ -62,6 +62,7 @@ static class Ui
 				Paths.FirstTime = true;
 				Program.FilePath = StartPath;
 				Assert.True(MainForm.InitProgram());
+				Application.ThreadException += (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler), typeof(Program), "Application_ThreadException");
 				Program.MainForm = mainForm = new MainForm();
 				mainForm.Show();
 				Application.DoEvents();
