@@ -538,7 +538,7 @@ internal class MainForm: SettingsForm
 
 		int maxBottom = workingArea.Bottom - Height;
 		int maxRight = workingArea.Right - Width;
-		int x = 0, y = 0;
+		int x = workingArea.Left, y = workingArea.Top;
 		switch(keyCode)
 		{
 		case Keys.End: y = maxBottom; break;
@@ -573,9 +573,9 @@ internal class MainForm: SettingsForm
 
 	/// <summary>
 	/// submenu counts the null separators seen so far. Group 0 (value fonts) is added only when
-	/// SetItemsFont is set, and group 2 (site, letter, goodwill) only when CanChange is set. A null
-	/// is counted after it is filtered, so each separator is dropped along with the group it
-	/// closes.
+	/// SetItemsFont is set, and group 2 (sending values) only when CanChange is set, as values are
+	/// sent only then. A null is counted after it is filtered, so each separator is dropped along
+	/// with the group it closes.
 	/// </summary>
 	private void SetContextMenu(Control control)
 	{
@@ -868,10 +868,10 @@ internal class MainForm: SettingsForm
 		}
 		if(!exit)
 		{
-			ListViewEx.ModifyForLower = AppSettings.ModifyItemName;
+			// ModifyItemName off leaves the names as they are.
 			ListViewEx.ModifyForLower = AppSettings.ModifyForLower;
-			ListViewEx.ModifyForDigit = AppSettings.ModifyForDigit;
-			ListViewEx.ModifyForUpper = AppSettings.ModifyForUpper;
+			ListViewEx.ModifyForDigit = AppSettings.ModifyItemName && AppSettings.ModifyForDigit;
+			ListViewEx.ModifyForUpper = AppSettings.ModifyItemName && AppSettings.ModifyForUpper;
 		}
 	}
 

@@ -40,7 +40,8 @@ internal class XmlListView: ListViewEx
 			reader = new XmlTextReader(path);
 			reader.XmlResolver = null;
 			// The first Read sets Encoding from the declaration so the file can be written back in
-			// the same encoding.
+			// the same encoding; ReadConfig(reader) takes the node it stopped on, when a file has no
+			// declaration.
 			reader.Read();
 			appSettings = null;
 			inReadig = true;
@@ -51,35 +52,41 @@ internal class XmlListView: ListViewEx
 			Common.ModifyForFilePath = path;
 			CanSort = false;
 			BeginUpdate();
-			Items.Clear();
-			ReadConfig(reader);
-
-			// Assignment inside the test; the files' lists are built only when appSettings was
-			// found. success is forced true afterwards on any read without an exception.
-			if(success = appSettings != null)
+			try
 			{
-				innerCounter = 0;
-				applyValues = null;
-				foreach(XmlNode node in appSettings)
-				{
-					switch(node.NodeType)
-					{
-						case XmlNodeType.Element: AddElementItem(node); break;
-						case XmlNodeType.Comment: AddCommentItem(node); break;
-						case XmlNodeType.Whitespace: AddWhSpaceItem(node); break;
-					}
-					innerCounter++;
-					prevNodeType = node.NodeType;
-				}
+				Items.Clear();
+				ReadConfig(reader);
 
-				AddLastColumnItems();
-				SetColumnsMinWidth();
-				SetLastColumnWidth();
-				SetColumnForeColor(0, AppSettings.ItemNameColor);
-				SetColumnForeColor(1, AppSettings.OldValueColor);
-				SetColumnForeColor(2, AppSettings.CommentsColor);
+				// Assignment inside the test; the files' lists are built only when appSettings was
+				// found. success is forced true afterwards on any read without an exception.
+				if(success = appSettings != null)
+				{
+					innerCounter = 0;
+					applyValues = null;
+					foreach(XmlNode node in appSettings)
+					{
+						switch(node.NodeType)
+						{
+							case XmlNodeType.Element: AddElementItem(node); break;
+							case XmlNodeType.Comment: AddCommentItem(node); break;
+							case XmlNodeType.Whitespace: AddWhSpaceItem(node); break;
+						}
+						innerCounter++;
+						prevNodeType = node.NodeType;
+					}
+
+					AddLastColumnItems();
+					SetColumnsMinWidth();
+					SetLastColumnWidth();
+					SetColumnForeColor(0, AppSettings.ItemNameColor);
+					SetColumnForeColor(1, AppSettings.OldValueColor);
+					SetColumnForeColor(2, AppSettings.CommentsColor);
+				}
 			}
-			EndUpdate();
+			finally
+			{
+				EndUpdate();
+			}
 			success = true;
 		}
 		catch(Exception ex)
@@ -113,6 +120,9 @@ internal class XmlListView: ListViewEx
 	private void AddElementItem(XmlNode node)
 	{
 		XmlElement element = (XmlElement)node;
+		// An element such as <clear /> or <remove key="..." /> holds no value and gets no row.
+		if(!element.HasAttribute("key") || !element.HasAttribute("value"))
+			return;
 		string name = GetName(element);
 		item = AddItem(name);
 		string val = AddSubItem(item, GetValue(element)).Text;
@@ -182,7 +192,7 @@ internal class XmlListView: ListViewEx
 	protected void ReadConfig(XmlTextReader reader)
 	{
 		current = content = document.CreateElement("content");
-		while(reader.Read())
+		do
 		{
 			switch(reader.NodeType)
 			{
@@ -193,6 +203,7 @@ internal class XmlListView: ListViewEx
 				case XmlNodeType.SignificantWhitespace: break;
 			}
 		}
+		while(reader.Read());
 	}
 	#endregion
 
@@ -210,8 +221,8 @@ internal class XmlListView: ListViewEx
 	private void AddElement(XmlTextReader reader)
 	{
 		XmlElement node = document.CreateElement(reader.Name);
-		// Computed before appending, so children of appSettings are not pushed and stay flat.
-		bool hasElement = current != appSettings;
+		// An element written as <name /> has no end tag, so it is not pushed.
+		bool hasElement = !reader.IsEmptyElement;
 		if(reader.MoveToFirstAttribute())
 		{
 			do
@@ -219,6 +230,7 @@ internal class XmlListView: ListViewEx
 				node.SetAttribute(reader.Name, reader.Value);
 			}
 			while(reader.MoveToNextAttribute());
+			reader.MoveToElement();
 		}
 		current.AppendChild(node);
 		// If several appSettings elements exist, the last one read wins.
@@ -226,8 +238,8 @@ internal class XmlListView: ListViewEx
 		{
 			appSettings = node;
 		}
-		// Only elements that become current are pushed; EndElement pops for each end tag, so an
-		// end tag that matches no pushed element would leave the stack out of balance.
+		// Only elements that become current are pushed; EndElement pops for each end tag, which
+		// each pushed element has.
 		if(hasElement)
 		{
 			stackNodes.Push(current);
