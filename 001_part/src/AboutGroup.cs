@@ -79,7 +79,7 @@ internal class AboutGroup : Panel
 
     // E.g. three text lines give 13*5 = 65 pixels of display area, plus the frame and caption
     // space.
-    int hInfo = 13, textLines = (labelInfo.Text == null ? 5 :
+    int hInfo = 13, textLines = (Common.IsEmpty(labelInfo.Text) ? 5 :
         labelInfo.Text.Split('\n').Length + 2);
     paneInfo.Height = hInfo*textLines + paneInfo.Height - paneInfo.DisplayRectangle.Height;
 
@@ -176,7 +176,7 @@ internal class HelpButtons : Panel
   {
     Control.ControlCollection controls = Controls;
     if(controls.Count < 3) return;
-    Control buttonClose = controls[0], linkMail = controls[1], linkHome = controls[2];
+    Control buttonClose = controls[0], linkHome = controls[1], linkMail = controls[2];
     int sp = (ClientSize.Width - buttonClose.Width -
       linkMail.Width - linkHome.Width)/3;
     linkMail.Left = sp;

@@ -285,7 +285,7 @@ internal static class AppSettings
 		testFolder = Path.GetDirectoryName(Program.FilePath).ToLower();
 
 		if (testString.Length > testFolder.Length &&
-			testString.StartsWith(testFolder))
+			testString.StartsWith(testFolder + Path.DirectorySeparatorChar))
 			return folder.Substring(testFolder.Length + 1);
 
 		if (testString == testFolder)

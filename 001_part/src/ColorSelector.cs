@@ -215,7 +215,7 @@ class ColorSelector : Control {
 	}
 
 	protected override void OnDoubleClick(EventArgs ea) {
-		if(IsMouseItemOk) {
+		if(IsMouseItemOk && currentItem != -1) {
 			isLeftDown = isRightDown = false;
 			// Applies the selected cell, which the preceding click set, not necessarily the cell
 			// under the mouse.
@@ -229,6 +229,7 @@ class ColorSelector : Control {
 		// on every move.
 		if(item < 0 || item >= count) {
 			toolTip.SetToolTip(this, null);
+			mouseItem = -1;
 		}
 		else {
 			if(mouseItem != item) {

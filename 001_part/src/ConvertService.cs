@@ -102,7 +102,7 @@ internal static class ConvertService
 	public static bool CanParseFont(string text)
 	{
 		// Cheap shape test only, "Arial, 9pt" passes, without building a font.
-		int index = text.IndexOf("pt");
+		int index = text.LastIndexOf("pt");
 		return index > 0 && char.IsDigit(text, index - 1) && text.IndexOf(',') > 0;
 	}
 	public static bool CanParseSize(string text)

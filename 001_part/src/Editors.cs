@@ -33,15 +33,16 @@ internal static class Editors {
 		
 		// Editors start hidden. StartEditing makes them visible.
 		control.Visible = false;
-		// The parameter is reassigned here. The outer control was hidden above, but the handlers
-		// below go on the focus control.
+		// The outer control was hidden above, but the handlers below go on the focus control, and
+		// on the button of an InPlaceEditBox, its third child.
+		Control editor = control;
 		control = GetFocusControl(control);
 		control.KeyUp += Control_KeyUp;
 		
 		control.LostFocus += Control_LostFocus;
-		if (control.Controls.Count > 1 && (control.Controls[1] is Button)) {
+		if (editor.Controls.Count > 2 && (editor.Controls[2] is Button)) {
 		
-			control.Controls[1].LostFocus += Control_LostFocus;
+			editor.Controls[2].LostFocus += Control_LostFocus;
 		}
 	}
 	

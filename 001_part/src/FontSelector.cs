@@ -65,8 +65,12 @@ class FontSelector : Panel {
 
 	float FontSize {
 		// A comma is accepted as the decimal mark, so "10,5" parses as 10.5 whatever the current
-		// culture.
-		get { return float.Parse(valueSize.Text.Replace(',', '.'), NumberFormatInfo.InvariantInfo); }
+		// culture; a text that is no number gives the size of the font last set.
+		get {
+			float size;
+			return float.TryParse(valueSize.Text.Replace(',', '.'), NumberStyles.Float | NumberStyles.AllowThousands,
+				NumberFormatInfo.InvariantInfo, out size) ? size : font.SizeInPoints;
+		}
 		// Written with the current culture, which may use a comma; the getter accepts that.
 		set { listSizes.Text = valueSize.Text = value.ToString(); }
 	}

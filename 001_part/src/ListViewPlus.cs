@@ -120,11 +120,12 @@ class ListViewPlus: XmlListView {
 	}
 
 	/// <summary>
-	/// While an in-place editor is open, panel picks are ignored and the status line says so.
+	/// While an in-place editor is open, panel picks are ignored and the status line says so; with
+	/// no current item they are ignored too.
 	/// </summary>
 	private void Color_Selected(Drawing.Color color) {
 		if (!InEditing) {
-			CurrentValue = ConvertService.ToString(color);
+			if (HasCurrentItem) CurrentValue = ConvertService.ToString(color);
 		} else {
 			ShowStatusText("InEditing");
 			MainForm.LockStatusText = true;
@@ -132,7 +133,7 @@ class ListViewPlus: XmlListView {
 	}
 	private void Font_Selected(Drawing.Font font) {
 		if (!InEditing) {
-			CurrentValue = ConvertService.ToString(font);
+			if (HasCurrentItem) CurrentValue = ConvertService.ToString(font);
 		} else {
 			ShowStatusText("InEditing");
 			MainForm.LockStatusText = true;
@@ -260,16 +261,16 @@ class ListViewPlus: XmlListView {
 	/// <summary>
 	/// A search text whose first character is upper case is matched case-sensitively. Otherwise
 	/// case is ignored. For a whole-word match, the hit must be bounded by spaces or the string
-	/// ends; other punctuation does not count as a boundary.
+	/// ends; other punctuation does not count as a boundary. Every hit in the text is tried.
 	/// </summary>
 	private Int32 FindText(string find, Int32 index, Int32 last, Int32 plus, bool whole) {
 		for (ListViewItemCollection items = Items; index >= 0 && index < items.Count && index != last; index += plus)
 			{
 			string text = items[index].SubItems[inColumn].Text;
-			Int32 indx  = text.IndexOf(find, char.IsUpper(find, 0) ?
-				StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
-			Int32 end   = indx + find.Length;
-			if (indx >= 0) {
+			StringComparison comparison = char.IsUpper(find, 0) ?
+				StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			for (Int32 indx = text.IndexOf(find, comparison); indx >= 0; indx = text.IndexOf(find, indx + 1, comparison)) {
+				Int32 end   = indx + find.Length;
 				if (!whole || ((end == text.Length || text[end] == ' ') &&
 					(indx == 0 || text[indx - 1] == ' ')))
 					return index;
@@ -583,14 +584,16 @@ class ListViewPlus: XmlListView {
 	}
 	/// <summary>
 	/// A match counts only if the next character is not a letter or digit, so "Font" does not match
-	/// inside "Fonts". The match may still start in the middle of a word.
+	/// inside "Fonts", but a later "Font" does. The match may still start in the middle of a word.
 	/// </summary>
 	private bool HasInComments(ListViewItem item, string text) {
 		string comments = GetComments(item);
-		Int32 start = comments.IndexOf(text, StringComparison.OrdinalIgnoreCase);
-		if (start < 0) return false;
-		Int32 end = start + text.Length;
-		return end == comments.Length || !(char.IsLetterOrDigit(comments, end));
+		for (Int32 start = comments.IndexOf(text, StringComparison.OrdinalIgnoreCase); start >= 0;
+			start = comments.IndexOf(text, start + 1, StringComparison.OrdinalIgnoreCase)) {
+			Int32 end = start + text.Length;
+			if (end == comments.Length || !(char.IsLetterOrDigit(comments, end))) return true;
+		}
+		return false;
 	}
 
 	private bool HasInItem(ListViewItem item, string text) {
@@ -800,11 +803,12 @@ class ListViewPlus: XmlListView {
 	}
 
 	/// <summary>
-	/// linkedItems is static and is not cleared here, so links from earlier reads stay.
+	/// Links of an earlier read go with its items.
 	/// </summary>
 	public bool ReadConfig(string path) {
 		CancelEditing();
 		if (!base.ReadConfig(path)) return false;
+		linkedItems.Clear();
 		if (ItemsCount > 0) findBox.Height = Items[0].Bounds.Top - (Program.PrevWindows? 1:3);
 		if (FontsPanel.Visible) FontsPanel.Visible = false;
 		if (ColorPanel.Visible) ColorPanel.Visible = false;

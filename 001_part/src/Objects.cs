@@ -168,7 +168,7 @@ internal class LVComparer : System.Collections.IComparer {
 			if (col < 0 || col >= subCount || col == subCount - 1)
 				ret = ((ListViewItemEx)lvi_1).InnerIndex - ((ListViewItemEx)lvi_2).InnerIndex;
 				
-			if (ret == 0) 
+			if (ret == 0 && col >= 0 && col < subCount) 
 				ret = string.Compare(lvi_1.SubItems[col].Text, lvi_2.SubItems[col].Text);
 			// Descending simply negates the result, so ties stay equal.
 			if (!ascending) ret = -ret;

@@ -119,7 +119,7 @@ internal class Star
 					   Color.White :
 					   Color.FromArgb(red * K, green * K, blue * K));
 
-		SetPixelV(hDC, place.X, place.Y, color.ToArgb());
+		SetPixelV(hDC, place.X, place.Y, ColorTranslator.ToWin32(color));
 	}
 
 	enum StarState { Waiting, Growing, Stoping, Falling }

@@ -220,7 +220,7 @@ internal static class Common {
 		int last1 = last - 1;
 		// The loop walks right to left, so inserting at i never moves positions still to be
 		// visited. "MaxValue" becomes "Max value" with toLower, and "Item2" becomes "Item 2".
-		for (int i = last1; i > 1; i--) {
+		for (int i = last1; i > 0; i--) {
 		
 			char pChar = name[i];
 			char nChar = name[i - 1];

@@ -371,7 +371,7 @@ internal class AppsList : ViewList
 				ListViewItem.ListViewSubItemCollection subItems
 					= Items[index].SubItems;
 
-				if (subItems.Count < 9 || subItems[9].Text == "")
+				if (subItems.Count < 10 || subItems[9].Text == "")
 				{
 					Items.RemoveAt(index);
 				}

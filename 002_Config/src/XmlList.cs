@@ -17,6 +17,7 @@ internal class XmlList
 
 	ArrayList infos;
 	ArrayList bases;
+	ArrayList readPaths = new ArrayList();
 
 	public ArrayList Infos
 	{
@@ -81,6 +82,7 @@ internal class XmlList
 	public void ReadXml()
 	{
 		newPath = false;
+		readPaths.Add(xmlPath);
 		urlBase = Path.GetDirectoryName(xmlPath);
 
 		XmlTextReader xmlTextReader = null;
@@ -139,9 +141,9 @@ internal class XmlList
 		}
 
 		string xmlName = Path.Combine(attBase, attName);
-		// Comparing against the current path stops the redirect once the file names itself, which
-		// ends the recursion.
-		if (newPath = xmlPath != xmlName)
+		// Comparing against the paths already read stops the redirect once a file names itself or
+		// an earlier file, which ends the recursion.
+		if (newPath = !readPaths.Contains(xmlName))
 		{
 			xmlPath = xmlName; throw new Exception();
 		}
@@ -174,7 +176,7 @@ internal class XmlList
 		// Info entries without a ver attribute count as "Demo".
 		if (string.IsNullOrEmpty(verType)) verType = "Demo";
 
-		if (!string.IsNullOrEmpty(attBase))
+		if (!string.IsNullOrEmpty(attBase) && bases != null)
 		{
 			for (int ii = 0; ii < bases.Count; ii++)
 			{
@@ -186,8 +188,8 @@ internal class XmlList
 			}
 		}
 
-		// A base without a colon is treated as relative and joined to the list's own base.
-		if (urlBase.IndexOf(':') < 0)
+		// A named base without a colon is treated as relative and joined to the list's own base.
+		if (urlBase != this.urlBase && urlBase.IndexOf(':') < 0)
 			urlBase = Path.Combine(this.urlBase, urlBase);
 
 		if (!string.IsNullOrEmpty(zipFile))

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -75,6 +76,32 @@ public class EditTests
 			Ui.ListKey(Keys.F2);
 			Assert.Equal(new object[] { "Fast", "Slow", "Medium" }, ((ComboBox)Ui.Editor).Items.Cast<object>().ToArray());
 			Editors.CancelEditing();
+		});
+	}
+
+	[Fact]
+	public void FolderEditorEndsWhenFocusLeavesItsButtonAndKeepsOutsideFoldersWhole()
+	{
+		Ui.Run(() =>
+		{
+			string path = Ui.WriteConfig(rows), folder = Path.GetDirectoryName(path);
+			Ui.Open(path);
+			Ui.List.SelectedIndex = 5;
+			Ui.ListKey(Keys.F2);
+			Control editor = Ui.Editor;
+			editor.Text = "/var";
+			editor.Controls[2].Focus();
+			Assert.True(editor.Visible);
+			((Control)Ui.Field(Ui.Main, "toolBar")).Focus();
+			Assert.False(editor.Visible);
+			Assert.Equal("/var", Ui.Value(5));
+
+			// Inside the config's folder a folder becomes relative; a sibling folder with a longer name stays whole.
+			Ui.Edit(5, Path.Combine(folder, "data"));
+			Assert.Equal("data", Ui.Value(5));
+			Ui.Edit(5, folder + "2");
+			Assert.Equal(folder + "2", Ui.Value(5));
+			Ui.List.RestoreAllItems();
 		});
 	}
 

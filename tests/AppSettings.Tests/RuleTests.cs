@@ -279,6 +279,9 @@ public class ToolBarTests
 		Assert.True(comparer.Compare(first, second) > 0);
 		comparer.Ascending = false;
 		Assert.True(comparer.Compare(first, second) < 0);
+		// Shift+click on the Name header sorts by column -1; a sort also compares an item with itself.
+		comparer.Column = -1;
+		Assert.Equal(0, comparer.Compare(first, first));
 	}
 
 	[Fact]
