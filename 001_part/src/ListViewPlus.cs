@@ -264,11 +264,11 @@ class ListViewPlus: XmlListView {
 	/// ends; other punctuation does not count as a boundary. Every hit in the text is tried.
 	/// </summary>
 	private Int32 FindText(string find, Int32 index, Int32 last, Int32 plus, bool whole) {
+		StringComparison comparison = char.IsUpper(find, 0) ?
+			StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 		for (ListViewItemCollection items = Items; index >= 0 && index < items.Count && index != last; index += plus)
 			{
 			string text = items[index].SubItems[inColumn].Text;
-			StringComparison comparison = char.IsUpper(find, 0) ?
-				StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 			for (Int32 indx = text.IndexOf(find, comparison); indx >= 0; indx = text.IndexOf(find, indx + 1, comparison)) {
 				Int32 end   = indx + find.Length;
 				if (!whole || ((end == text.Length || text[end] == ' ') &&
