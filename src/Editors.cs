@@ -81,7 +81,7 @@ internal static class Editors {
 	static void Control_KeyUp(object sender, KeyEventArgs ea) {
 
 		var keyCode = ea.KeyCode;
-		var intShift = (ea.Modifiers == Keys.Shift);
+		var isShift = (ea.Modifiers == Keys.Shift);
 		
 		// isEdited becomes true only after the first KeyUp. That first KeyUp can therefore never
 		// accept, including the Return that may have opened the editor.
@@ -91,7 +91,7 @@ internal static class Editors {
 		if (keyCode == Keys.Escape) {
 			// Shift+Escape raises Previous and leaves the editor open. Plain Escape closes it
 			// without accepting.
-			if (intShift)
+			if (isShift)
 				RestoreItem();
 			else CancelEditing();
 		}
@@ -291,17 +291,14 @@ internal class InPlaceEditBox : UserControl {
 		} else {
 			
 			string text = Text;
-			FontDialog fDialog = fontDialog;
-			ColorDialog cDialog = colorDialog;
-			FolderBrowserDialog dDialog = folderDialog;
 			
-			if (editor == fDialog) {
+			if (editor == fontDialog) {
 				
-				fDialog.Font = ConvertService.ParseFont(text);
-				if (fDialog.ShowDialog() == DialogResult.OK)
-					Text = ConvertService.ToString(fDialog.Font);
+				fontDialog.Font = ConvertService.ParseFont(text);
+				if (fontDialog.ShowDialog() == DialogResult.OK)
+					Text = ConvertService.ToString(fontDialog.Font);
 				
-			} else if (editor == cDialog) {
+			} else if (editor == colorDialog) {
 
 				// Shift+click sets "Transparent" without opening the dialog.
 				if (Common.IsShift) {
@@ -310,21 +307,21 @@ internal class InPlaceEditBox : UserControl {
 					
 				} else {
 				
-					cDialog.CustomColors = Program.CustomColors;
+					colorDialog.CustomColors = Program.CustomColors;
 					// Text that cannot be parsed leaves the dialog's previous colour selected.
-					try {cDialog.Color = ConvertService.ParseColor(text);} catch {}
-					if (cDialog.ShowDialog() == DialogResult.OK)
-						Text = ConvertService.ToString(cDialog.Color);
+					try {colorDialog.Color = ConvertService.ParseColor(text);} catch {}
+					if (colorDialog.ShowDialog() == DialogResult.OK)
+						Text = ConvertService.ToString(colorDialog.Color);
 					// Custom colours are kept even when the dialog is cancelled.
-					Program.CustomColors = cDialog.CustomColors;
+					Program.CustomColors = colorDialog.CustomColors;
 				}
 
-			} else if (editor == dDialog) {
+			} else if (editor == folderDialog) {
 
-				dDialog.SelectedPath = text;
-				dDialog.Description = Strings.GetString("Current", text);
-				if (dDialog.ShowDialog() == DialogResult.OK)
-					Text = dDialog.SelectedPath;
+				folderDialog.SelectedPath = text;
+				folderDialog.Description = Strings.GetString("Current", text);
+				if (folderDialog.ShowDialog() == DialogResult.OK)
+					Text = folderDialog.SelectedPath;
 			}
 			// Focus returns to the inner text box after any dialog.
 			Focus();

@@ -133,89 +133,76 @@ class FontSelector : Panel {
 	}
 
 	void CreateControls() {
-		TextBox styles = valueStyle = new TextBox();
-		Label sample = labelSample = new Label();
-		Button buttonapply = buttonApply = new Button();
-		Button buttonreset = buttonReset = new Button();
+		valueStyle = new TextBox();
+		labelSample = new Label();
+		buttonApply = new Button();
+		buttonReset = new Button();
 
 		valueFont.Parent = this;
 		listFonts.Parent = this;
-		styles.Parent = this;
+		valueStyle.Parent = this;
 		listStyles.Parent = this;
 		valueSize.Parent = this;
 		listSizes.Parent = this;
-		styles.ReadOnly = true;
-		styles.BackColor = SystemColors.Window;
-		sample.Parent = this;
-		buttonapply.Parent = this;
-		buttonreset.Parent = this;
-		buttonapply.FlatStyle = Styles.ButtonStyle;
-		buttonreset.FlatStyle = Styles.ButtonStyle;
+		valueStyle.ReadOnly = true;
+		valueStyle.BackColor = SystemColors.Window;
+		labelSample.Parent = this;
+		buttonApply.Parent = this;
+		buttonReset.Parent = this;
+		buttonApply.FlatStyle = Styles.ButtonStyle;
+		buttonReset.FlatStyle = Styles.ButtonStyle;
 		
-		sample.BorderStyle = BorderStyle.FixedSingle;
-		sample.TextAlign = ContentAlignment.MiddleCenter;
+		labelSample.BorderStyle = BorderStyle.FixedSingle;
+		labelSample.TextAlign = ContentAlignment.MiddleCenter;
 
-		buttonapply.Click += new EventHandler(Apply_Click);
-		buttonreset.Click += new EventHandler(Reset_Click);
+		buttonApply.Click += new EventHandler(Apply_Click);
+		buttonReset.Click += new EventHandler(Reset_Click);
 
 		WhiteSample = AppSettings.WhiteSample;
 		FontsSampleText = AppSettings.FontsSampleText;
 	}
 
 	void LayoutControls() {
-		ListBox l1 = listFonts;
-		ListBox l2 = listSizes;
-		ListBox l3 = listStyles;
-		TextBox v1 = valueFont;
-		TextBox v2 = valueSize;
-		TextBox v3 = valueStyle;
-		Label l = labelSample;
-		Button b = buttonApply;
-		Button c = buttonReset;
 		int left = 10, gap = 8, topgap = 16, width = 140, width2 = 80, width3 = 50;
 		int wclient = ClientSize.Width;
 
-		v1.Left = l1.Left = l.Left = v3.Left = l3.Left = left;
-		l.Width = v1.Width = l1.Width = width;
-		v3.Width = l3.Width = width2;
-		v2.Width = l2.Width = width3;
-		v2.Left = l2.Left = v3.Right + gap;
-		v1.Top = FromTop;
-		l1.Top = v1.Bottom + gap;
-		l1.Height = 156;
-		v3.Top = v2.Top = l1.Bottom + topgap;
-		l3.Top = l2.Top = v2.Bottom + gap;
-		l.Top = l3.Bottom + topgap;
-		l.Height = 100;
-		b.Top = c.Top = l.Bottom + topgap;
+		valueFont.Left = listFonts.Left = labelSample.Left = valueStyle.Left = listStyles.Left = left;
+		labelSample.Width = valueFont.Width = listFonts.Width = width;
+		valueStyle.Width = listStyles.Width = width2;
+		valueSize.Width = listSizes.Width = width3;
+		valueSize.Left = listSizes.Left = valueStyle.Right + gap;
+		valueFont.Top = FromTop;
+		listFonts.Top = valueFont.Bottom + gap;
+		listFonts.Height = 156;
+		valueStyle.Top = valueSize.Top = listFonts.Bottom + topgap;
+		listStyles.Top = listSizes.Top = valueSize.Bottom + gap;
+		labelSample.Top = listStyles.Bottom + topgap;
+		labelSample.Height = 100;
+		buttonApply.Top = buttonReset.Top = labelSample.Bottom + topgap;
 		// Two buttons split the client width with gap between them and left margin each side: (160
 		// - 8) / 2 - 10 = 66.
-		b.Width = c.Width = (wclient - gap) / 2 - left;
-		b.Left = left; // 10
-		c.Left = this.Width - left - c.Width;
+		buttonApply.Width = buttonReset.Width = (wclient - gap) / 2 - left;
+		buttonApply.Left = left; // 10
+		buttonReset.Left = this.Width - left - buttonReset.Width;
 	}
 
 	void FillControls() {
-		ListBox l1 = listFonts;
-		ListBox l2 = listSizes;
-		ListBox l3 = listStyles;
-
 		FontFamily[] fonts = FontFamily.Families;
 		int[] sizes = { 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30, 32, 36, 40, 48, 60, 72 };
 
 		foreach(FontFamily family in fonts)
-			l1.Items.Add(family.Name);
+			listFonts.Items.Add(family.Name);
 		foreach(string style in styles)
-			l3.Items.Add(style);
+			listStyles.Items.Add(style);
 		foreach(int size in sizes)
-			l2.Items.Add(size);
+			listSizes.Items.Add(size);
 
-		l1.SelectedIndexChanged += new EventHandler(Fonts_SelectedIndexChanged);
-		l2.SelectedIndexChanged += new EventHandler(Sizes_SelectedIndexChanged);
-		l3.SelectedIndexChanged += new EventHandler(Styles_SelectedIndexChanged);
+		listFonts.SelectedIndexChanged += new EventHandler(Fonts_SelectedIndexChanged);
+		listSizes.SelectedIndexChanged += new EventHandler(Sizes_SelectedIndexChanged);
+		listStyles.SelectedIndexChanged += new EventHandler(Styles_SelectedIndexChanged);
 		// font starts as DefaultFont, so this branch runs only if null was assigned.
 		if(font == null) {
-			l1.SelectedIndex = l3.SelectedIndex = l3.SelectedIndex = 0;
+			listFonts.SelectedIndex = listStyles.SelectedIndex = listStyles.SelectedIndex = 0;
 			inComplex = false;
 			DrawSample();
 		}

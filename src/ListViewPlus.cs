@@ -7,7 +7,7 @@ class ListViewPlus: XmlListView {
 	// Windows messages
 	private const int WM_HSCROLL = 0x114;
 	private const int WM_VSCROLL = 0x115;
-	private const int WM_MSWHEEL = 0x20A;
+	private const int WM_MOUSEWHEEL = 0x20A;
 
 	private static Drawing.Font alternFont;
 	private static Drawing.Font commonFont;
@@ -177,11 +177,10 @@ class ListViewPlus: XmlListView {
 	/// the space above the first row, once the items are laid out.
 	/// </summary>
 	public override ListViewItem AddItem(string text) {
-		InPlaceEditBox findbox = findBox;
 		ListViewItem item = base.AddItem(text);
-		if (findbox.Parent == null) {
-			findbox.Parent = Parent;
-			findbox.Top = Top + 2;
+		if (findBox.Parent == null) {
+			findBox.Parent = Parent;
+			findBox.Top = Top + 2;
 		}
 		return item;
 	}
@@ -201,15 +200,14 @@ class ListViewPlus: XmlListView {
 		if (ItemsCount == 0) return;
 		if (column == -1) column = 0;
 		bool newcol = inColumn != column;
-		InPlaceEditBox findbox = findBox;
 		if (ShowFindBox) {
-			if (newcol) findbox.Visible = false;
+			if (newcol) findBox.Visible = false;
 		}
-		if (newcol) findbox.Text = null;
+		if (newcol) findBox.Text = null;
 		PlaceFindBox(column);
-		findbox.BringToFront();
-		findbox.Visible = true;
-		findbox.Focus();
+		findBox.BringToFront();
+		findBox.Visible = true;
+		findBox.Focus();
 	}
 
 	private void FindText_ClickButton() {
@@ -327,8 +325,6 @@ class ListViewPlus: XmlListView {
 		if (HasCurrentItem) {
 			bool isColor = CurrentIsColor,
 				isFont = CurrentIsFont;
-			ColorSelector colorPanel = this.colorPanel;
-			FontSelector fontsPanel = this.fontsPanel;
 			bool showColors = colorPanel.Visible;
 			bool showFonts = fontsPanel.Visible;
 			if (showColors && !isColor) colorPanel.Visible = false;
@@ -368,7 +364,7 @@ class ListViewPlus: XmlListView {
 
 	protected override void OnColumnWidthChanged(ColumnWidthChangedEventArgs ea) {
 		base.OnColumnWidthChanged(ea);
-		if (ItemsCount == 0 || inReadig) return;
+		if (ItemsCount == 0 || inReading) return;
 		Int32 index = ea.ColumnIndex;
 		if (index == 1) {
 			if (InEditing) SetEditControlBounds();
@@ -755,16 +751,15 @@ class ListViewPlus: XmlListView {
 			control = fromBox;
 			fromBox.ItemList = GetEnumPart(current);
 		} else {
-			InPlaceEditBox editbox = editBox;
 			if (CurrentIsColor) {
-				control = editbox;
-				editbox.SetColorEditor();
+				control = editBox;
+				editBox.SetColorEditor();
 			} else if (CurrentIsFont) {
-				control = editbox;
-				editbox.SetFontEditor();
+				control = editBox;
+				editBox.SetFontEditor();
 			} else if (CurrentIsFolder && AppSettings.FolderBrowser) {
-				control = editbox;
-				editbox.SetFolderEditor();
+				control = editBox;
+				editBox.SetFolderEditor();
 			}
 		}
 		if (control == null) control = textBox;

@@ -51,7 +51,7 @@ internal class ToolBarEx : ToolBar {
 		// without separators. A separator is skipped when no visible button has come since the
 		// previous one. Example: A, "", B, "", "" gives A | B with no trailing separator. A group
 		// made only of hidden buttons gets no separator after it.
-		int i = 0, count = 0, world = 0;
+		int i = 0, count = 0, countAtSeparator = 0;
 		foreach (string name in ButtonNames) {
 			
 			ToolBarButton button = new ToolBarButton();
@@ -70,8 +70,8 @@ internal class ToolBarEx : ToolBar {
 				i++;
 				
 			} else {
-				if (count == world) continue;
-				world = count = count + 1; 
+				if (count == countAtSeparator) continue;
+				countAtSeparator = count = count + 1; 
 				button.Style = ToolBarButtonStyle.Separator;
 			}
 			Buttons.Add(button);

@@ -49,17 +49,17 @@ internal class QuickHelp : EscapeForm
   private void LayoutControls()
   {
     Control textPane = Controls[0];
-    Control abcPane = Controls[1];
+    Control aboutPane = Controls[1];
     Control buttonPane = Controls[2];
 
     int ind = 19, sp = 6;
 
-    abcPane.Top = ind;
-    abcPane.Left = textPane.Left = buttonPane.Left = ind;
-    abcPane.Height = 102;
-    abcPane.Width = textPane.Width = buttonPane.Width = ClientSize.Width - ind*2;
+    aboutPane.Top = ind;
+    aboutPane.Left = textPane.Left = buttonPane.Left = ind;
+    aboutPane.Height = 102;
+    aboutPane.Width = textPane.Width = buttonPane.Width = ClientSize.Width - ind*2;
     buttonPane.Top = ClientSize.Height - ind - buttonPane.Height;
-    textPane.Top = abcPane.Bottom;
+    textPane.Top = aboutPane.Bottom;
     // The text box fills what is left between the about group and the buttons, with a 6-pixel gap.
     textPane.Height = buttonPane.Top - sp - textPane.Top;
   }
@@ -70,8 +70,8 @@ internal class QuickHelp : EscapeForm
     HelpButtons buttons = (HelpButtons)Controls[2];
     buttons.LayoutControls();
 
-    AboutGroup abcPane = (AboutGroup)Controls[1];
-    abcPane.InfoText = String.Format(Strings.GetString("InfoText"),
+    AboutGroup aboutPane = (AboutGroup)Controls[1];
+    aboutPane.InfoText = String.Format(Strings.GetString("InfoText"),
       Application.ProductVersion, "Alex Sample", "11.2016");
 
     // The help text is a format resource chosen by language; it is split on '\n' because TextBox

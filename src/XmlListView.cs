@@ -10,7 +10,7 @@ internal class XmlListView: ListViewEx
 	private XmlDocument document = new XmlDocument();
 	private Encoding encoding;
 	private XmlNode content, current, appSettings;
-	protected bool inReadig;
+	protected bool inReading;
 	private XmlNodeType prevNodeType = XmlNodeType.Whitespace;
 	private string comment;
 	private bool isNewLine;
@@ -44,7 +44,7 @@ internal class XmlListView: ListViewEx
 			// declaration.
 			reader.Read();
 			appSettings = null;
-			inReadig = true;
+			inReading = true;
 			GC.Collect();
 			encoding = reader.Encoding;
 			reader.Normalization = true;
@@ -98,7 +98,7 @@ internal class XmlListView: ListViewEx
 			reader.Close();
 		}
 		GC.Collect();
-		inReadig = false;
+		inReading = false;
 		return success;
 	}
 
