@@ -31,16 +31,15 @@ internal class MainForm: SettingsForm
 			LoadPreferences();
 
 		// Передача настроек из config в AppSettings
-		Config config = MainForm.config;
 		Strings.Language = config.Language;
-		IEnumerator properties = config.GetFields();
+		IEnumerator fields = config.GetFields();
 
-		while(properties.MoveNext())
+		while(fields.MoveNext())
 		{
-			FieldInfo property = (FieldInfo)properties.Current;
-			object value = property.GetValue(config);
+			FieldInfo field = (FieldInfo)fields.Current;
+			object value = field.GetValue(config);
 			if(value != null)
-				AppSettings.SetField(property.Name, value);
+				AppSettings.SetField(field.Name, value);
 		}
 		SetupSelfDrawnMenu(true);
 		return true;
@@ -103,7 +102,7 @@ internal class MainForm: SettingsForm
 		Text = Program.MainCaption;
 		Icon = Icons.GetIcon("Project");
 		statusBar.PanelClick += new StatusBarPanelClickEventHandler(StatusBar_PanelClick);
-		ClientSize = new Size(792, 527 + (AppSettings.FullStatusLine ? statusBar.Height : 0));
+		ClientSize = new Size(792, ColorSelector.CommonHeight + (AppSettings.FullStatusLine ? statusBar.Height : 0));
 		MinimumSize = Size;
 		MaximumSize = new Size(SystemInformation.PrimaryMonitorMaximizedWindowSize.Width, Height);
 
@@ -153,7 +152,7 @@ internal class MainForm: SettingsForm
 			{
 				ToolBarButton button = (ToolBarButton)buttons.Current;
 				if(button.Style == ToolBarButtonStyle.PushButton)
-					button.Enabled = (bool)Reflected.GetProperty(this, "Can" + (string)button.Tag);
+					button.Enabled = (bool)Reflected.GetProperty(this, "Can" + button.Tag);
 			}
 		}
 		statusBar.UpdateDate();
@@ -204,8 +203,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	private void InCascade()
 	{
-		ListViewPlus listView = this.listView;
-
 		if(!CloseQuickHelp() &&
 			 !ListViewPlus.InEditing &&
 			 !listView.FocusList() &&
@@ -250,7 +247,6 @@ internal class MainForm: SettingsForm
 	}
 	public void ShowStatusText()
 	{
-		ListViewPlus listView = this.listView;
 		if(listView.HasSelected)
 			listView.ShowCurrentInfo();
 		else if(config.FileName != "")
@@ -266,7 +262,6 @@ internal class MainForm: SettingsForm
 
 		CreateControls();
 
-		Config config = MainForm.config;
 		if(Program.FilePath != null)
 		{
 			if(!LoadFile(Program.FilePath, false))
@@ -317,7 +312,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	private bool ProcessShortcut(Keys keyData)
 	{
-		ListViewPlus listView = this.listView;
 		Keys key = keyData & Keys.KeyCode;
 		Keys modifiers = keyData & Keys.Modifiers;
 	
@@ -660,8 +654,6 @@ internal class MainForm: SettingsForm
 	}
 	void SetItemsFont()
 	{
-		ListViewPlus listView = this.listView;
-
 		if(AppSettings.SetItemsFont)
 		{
 			listView.AssignItemsFont();
@@ -688,7 +680,6 @@ internal class MainForm: SettingsForm
 	}
 	private void LanguageMenu_Popup(object sender, EventArgs ea)
 	{
-		Menu menu = (Menu)sender;
 		IEnumerator items = ((Menu)sender).MenuItems.GetEnumerator();
 		while(items.MoveNext())	
 		{
@@ -713,8 +704,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	public void ApplyLanguage()
 	{
-		ListViewPlus listView = this.listView;
-
 		ApplyLanguageForMenu(toolBar);
 		ApplyLanguageForMenu(listView);
 
@@ -745,8 +734,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	protected override bool ProcessSettings(string name, string value)
 	{
-		ListViewPlus listView = this.listView;
-
 		if(name == "ApplyValues")
 		{
 			AppSettings.SetValue(name, value);
@@ -756,8 +743,8 @@ internal class MainForm: SettingsForm
 		if(!AppSettings.ApplyValues)
 			return false;
 
-		FieldInfo property = AppSettings.GetFieldInfo(name);
-		if(property != null && property.FieldType.Name == "Color")
+		FieldInfo field = AppSettings.GetFieldInfo(name);
+		if(field != null && field.FieldType.Name == "Color")
 		{
 			AppSettings.SetValue(name, value);
 			if(name == "ItemIsChanged" || name == "NewValueColor")
@@ -855,16 +842,14 @@ internal class MainForm: SettingsForm
 
 	private static void GetPreferences(bool exit)
 	{
-		Config config = MainForm.config;
-
 		config.Language = Strings.Language;
-		IEnumerator properties = config.GetFields();
-		while(properties.MoveNext())
+		IEnumerator fields = config.GetFields();
+		while(fields.MoveNext())
 		{
-			FieldInfo property = (FieldInfo)properties.Current;
-			object value = AppSettings.GetField(property.Name);
+			FieldInfo field = (FieldInfo)fields.Current;
+			object value = AppSettings.GetField(field.Name);
 			if(value != null)
-				property.SetValue(config, value);
+				field.SetValue(config, value);
 		}
 		if(!exit)
 		{
@@ -978,7 +963,6 @@ internal class MainForm: SettingsForm
 	}
 	public void SetColumns()
 	{
-		ListViewPlus listView = this.listView;
 		if(!CanSetColumns)
 			return;
 		listView.SetColumnsMinWidth();
@@ -1085,7 +1069,6 @@ internal class MainForm: SettingsForm
 		if(Common.IsEmpty(fileName))
 			return;
 
-		ListViewPlus listView = this.listView;
 		int index = filePath == fileName ? listView.SelectedIndex : -1;
 
 		LoadFile(fileName, false);
@@ -1102,7 +1085,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	private bool LoadFile(string path, bool testPrev)
 	{
-		ListViewPlus listView = this.listView;
 		bool ok = false;
 		
 		if(!testPrev || CanGiveUp)
@@ -1138,8 +1120,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	private void SaveFile(string path, bool newItems, bool copy)
 	{
-		ListViewPlus listView = this.listView;
-
 		if(!Common.IsEmpty(path) && listView.CanInConfig(path))
 		{
 			Cursor.Current = Cursors.WaitCursor;
@@ -1235,7 +1215,6 @@ internal class MainForm: SettingsForm
 	/// </summary>
 	private static void PrepareFileDialog(FileDialog dialog)
 	{
-		Config config = MainForm.config;
 		string fullName = config.FileName;
 		string directory = "";
 		if(!Common.IsEmpty(fullName))
@@ -1359,12 +1338,6 @@ internal class MainForm: SettingsForm
 
 		Program.MainForm = this;
 
-		ListViewPlus listView = this.listView;
-		ToolBarEx toolBar = this.toolBar;
-		ColorSelector colors = this.colors;
-		FontSelector fonts = this.fonts;
-
-		int fontHeight = FontHeight;
 		listView.Parent = this;
 		listView.Dock = DockStyle.Fill;
 		listView.MaxWidths = new int[3]{ 0, AppSettings.MaxValueWidth, 0 };
