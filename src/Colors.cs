@@ -24,7 +24,7 @@ static class Colors {
 		sat = sat / 2;
 		if(sat < 2)
 			sat = 2;
-		return FromRGB((int)ColorHLSToRGB((short)hue, (short)lum, (short)sat));
+		return FromRGB(ColorHLSToRGB((short)hue, (short)lum, (short)sat));
 	}
 
 	/// <summary>

@@ -40,7 +40,7 @@ internal class DrawnMenu : MenuItem
   /// </summary>
   private string RemoveChars()
   {
-    return Text.Replace("&&", '\x7f'.ToString()).Replace('&'.ToString(), "").Replace('\x7f'.ToString(), "&");
+    return Text.Replace("&&", "\x7f").Replace("&", "").Replace("\x7f", "&");
   }
   protected override void OnMeasureItem(MeasureItemEventArgs ea)
   {
