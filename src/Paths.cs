@@ -23,16 +23,16 @@ internal static class Paths
 		lsb[0] = char.ToUpper(lsb[0]);
 		FullProgramPath = lsb.ToString();
 
-		string applicationPath = ApplicationPath = Path.GetDirectoryName(FullProgramPath);
+		ApplicationPath = Path.GetDirectoryName(FullProgramPath);
 
 		// On a removable drive settings go to AppData at the drive root, the program folder, or
 		// its parent, per SavingFolder.
 		if (AppSettings.InRemovable)
 		{
-			string sourceFolder = Path.Combine(Path.Combine(Path.GetPathRoot(applicationPath), "AppData"), Program.ProgramName);
+			string sourceFolder = Path.Combine(Path.Combine(Path.GetPathRoot(ApplicationPath), "AppData"), Program.ProgramName);
 			CommonAppFolder = (AppSettings.SavingFolder == DataIn.AppData ?
 							  sourceFolder : AppSettings.SavingFolder == DataIn.Program ?
-							  applicationPath : Path.GetDirectoryName(applicationPath));
+							  ApplicationPath : Path.GetDirectoryName(ApplicationPath));
 		}
 		else
 			CommonAppFolder = Path.GetDirectoryName(Application.UserAppDataPath);

@@ -61,10 +61,9 @@ internal class Ribbon : RandomBase
   {
     moves = 0;
     Size size = new Size(maxDD/2, maxDD/2);
-    Random r = random;
     // Each velocity component changes by a random step in [-maxDD/2, maxDD/2).
-    delta1 += new Size(r.Next(maxDD) - size.Width, r.Next(maxDD) - size.Width);
-    delta2 += new Size(r.Next(maxDD) - size.Width, r.Next(maxDD) - size.Height);
+    delta1 += new Size(random.Next(maxDD) - size.Width, random.Next(maxDD) - size.Width);
+    delta2 += new Size(random.Next(maxDD) - size.Width, random.Next(maxDD) - size.Height);
     TestMinMax(ref delta1);
     TestMinMax(ref delta2);
   }

@@ -257,11 +257,9 @@ internal static class Common {
 		if (ModifyForCodes) {
 			
 			string str = sb.ToString().ToLower();
-			StringCollection names = listCodeNames;
-			int len = names.Count;
 			// Pairs are stored as key at an even index and replacement at the next. A trailing odd
 			// entry is ignored.
-			for (int i = 0, end = len - 1; i < end; i += 2) {
+			for (int i = 0, end = listCodeNames.Count - 1; i < end; i += 2) {
 				
 				string key = listLowerCase[i];
 				string val = listLowerCase[i + 1];
@@ -277,7 +275,7 @@ internal static class Common {
 
 				sb.Remove(index, key.Length);
 				// The replacement is inserted in its original case, taken from listCodeNames.
-				sb.Insert(index, names[i + 1]);
+				sb.Insert(index, listCodeNames[i + 1]);
 			
 				str = sb.ToString().ToLower();
 			}
